@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// 漂移线: faceOut fades the skid line out, fadeoutSpeed out of 255 each frame, then destroys it.
+/// </summary>
+public class CarLine : MonoBehaviour
+{
+    public float fadeoutSpeed = 5f;
+    private bool fadeOut = false;
+    private float opacity = 255f;
+
+    void Update()
+    {
+        if (fadeOut)
+        {
+            opacity -= fadeoutSpeed;
+            LineRenderer line = GetComponent<LineRenderer>();
+            Color start = Consts.lineStartColor;
+            Color end = Consts.lineEndColor;
+            line.startColor = new Color(start.r, start.g, start.b, opacity / 255);
+            line.endColor = new Color(end.r, end.g, end.b, opacity / 255);
+            if (opacity <= 0)
+            {
+                Destroy(this.gameObject);
+            }
+        }
+    }
+
+    public void faceOut()
+    {
+        fadeOut = true;
+    }
+}

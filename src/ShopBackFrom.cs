@@ -1,0 +1,7 @@
+/// <summary>
+/// Where the shop was opened from; ShopLayer.setFrom takes its number.
+/// </summary>
+public enum ShopBackFrom
+{
+    HOME = 0
+}
