@@ -1,0 +1,163 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The jobs of a run, played from the example's start. Seeds: 2 gives the survive task, 5 destroy
+// police, 1 revenge, 7 pick up items.
+public class RunTests
+{
+    private static CarMove Car(TestGame game) => game.Car.GetComponent<CarMove>();
+    private static PoliceCar Police(TestGame game, int index) => game.Find("holdCar/" + index).GetComponent<PoliceCar>();
+
+    // Puts a police car just behind the car, inside its speed-up distance but not touching it.
+    private static void NearMiss(TestGame game)
+    {
+        CarMove car = Car(game);
+        PoliceCar police = Police(game, 0);
+        float a = car.getAngle() * Mathf.Deg2Rad;
+        police.transform.position = car.getRealPosition() - new Vector3(Mathf.Cos(a), Mathf.Sin(a)) * 0.3f;
+        police.setRotation(car.getRotation());
+        game.Run("frames 1");
+    }
+
+    [Fact]
+    public void StartingARunShowsTheSkinTheTaskTheLivesAndTheLevel()
+    {
+        using var game = new TestGame(2, d => { d.Skin = 2; d.CarLevel = 3; d.LifeLevel = 1; d.Level = 12; d.Coin = 50; });
+        Assert.Contains("startGame", game.Run("call homeLayer startGame", "frames 1"));
+        Assert.Equal("car/car_03_02", game.Find("gameLayer/car(Clone)/car").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.NotEqual(game.Shows("gameLayer/bg/GridBg0"), game.Shows("gameLayer/bg/GridBg1"));
+        Assert.False(game.Shows("homeLayer"));
+        Assert.Equal(("50", "0 分", "存活30秒"), (game.Text("gameUiLayer/coin/num"), game.Text("gameUiLayer/currentScore/num"), game.Text("gameUiLayer/taskTitle")));
+        Assert.Equal("存活30秒", game.Text("edgeLayer/taskDialog(Clone)/task"));
+        Assert.Equal((true, true, false), (game.Shows("gameUiLayer/life/l1s"), game.Shows("gameUiLayer/life/l2s"), game.Shows("gameUiLayer/life/l3s")));
+        string Digit(string path) => game.Shows(path) ? game.Find(path).GetComponent<Image>().sprite.name : "-";
+        Assert.Equal(new[] { "num/Serialnumber_2", "num/Serialnumber_1", "-", "-" }, new[] { 1, 2, 3, 4 }.Select(i => Digit("gameUiLayer/currentLevel/l" + i)));
+        Assert.Equal(new[] { "-", "-", "num/Serialnumber_3", "num/Serialnumber_1" }, new[] { 1, 2, 3, 4 }.Select(i => Digit("gameUiLayer/nextLevel/l" + i)));
+        Assert.True(game.Shows("gameUiLayer/left(Clone)") && game.Shows("gameUiLayer/right(Clone)"));
+        Assert.Equal(1, GameData.Instance.TutorialTimes);
+    }
+
+    [Fact]
+    public void TheTutorialHandsStopAfterFiveRuns()
+    {
+        using var game = new TestGame(2, d => d.TutorialTimes = 5);
+        game.Run("call homeLayer startGame", "frames 1");
+        Assert.Null(game.Find("gameUiLayer/left(Clone)"));
+        Assert.Equal(5, GameData.Instance.TutorialTimes);
+    }
+
+    [Fact]
+    public void HoldingTheScreenDriftsTheCarAndLeavesSkidLinesThatFade()
+    {
+        using var game = new TestGame(2);
+        game.Run("call homeLayer startGame", "frames 30");
+        CarMove car = Car(game);
+        float Turned(float before) => (car.getRotation() - before + 540) % 360 - 180;
+        Assert.True(game.Car.transform.position.y > 2.5f);
+        Assert.Equal(90f, car.getAngle());
+
+        game.Run("key D", "frames 20", "keyup D", "frames 20");
+        Assert.Equal(-20f, Turned(0), 1);
+        game.Run("key A", "frames 10", "keyup A", "frames 20");
+        Assert.Equal(-10f, Turned(0), 1);
+
+        float rotation = car.getRotation();
+        Assert.Contains("sound: drift (loop)", game.Run("touch 600 300", "frames 60"));
+        Assert.InRange(Turned(rotation), -120f, -90f);
+        Assert.True(game.Field<float>(car, "m_carSpeed") < game.Field<float>(car, "m_carSpeedInit"));
+        Assert.Equal(2, game.Children("holdLine"));
+        Assert.Equal(60, game.Find("holdLine/0").GetComponent<LineRenderer>().numPositions);
+        Assert.Equal(11f, Camera.main.orthographicSize);
+
+        Assert.Contains("sound: stop drift", game.Run("release", "frames 120"));
+        Assert.Equal(10f, Camera.main.orthographicSize);
+        Assert.Equal(game.Field<float>(car, "m_carSpeedInit"), game.Field<float>(car, "m_carSpeed"));
+        Assert.InRange(Camera.main.transform.position.x - game.Car.transform.position.x, -0.5f, 0.5f);
+
+        rotation = car.getRotation();
+        game.Run("touch 100 300", "frames 30", "release", "frames 60");
+        Assert.True(Turned(rotation) > 20f);
+        Assert.Equal(2, game.Children("holdLine"));
+        Assert.True(game.Find("holdLine/0").GetComponent<LineRenderer>().numPositions <= 30 + 42);
+    }
+
+    [Fact]
+    public void TheScoreRisesAndTheSurviveTaskCountsSeconds()
+    {
+        using var game = new TestGame(2);
+        game.Run("call homeLayer startGame", "frames 60");
+        Assert.Equal(10, GameData.Instance.curScore);
+        Assert.Equal("10", game.Text("gameUiLayer/currentScore/num"));
+        Assert.Equal(1f / 25f, game.Find("gameUiLayer/task").GetComponent<Slider>().value, 3);
+    }
+
+    [Fact]
+    public void PoliceCarsComeFromAheadChaseTheCarAndShowAnEdgeArrow()
+    {
+        using var game = new TestGame(2);
+        game.Run("call homeLayer startGame", "frames 70");
+        Assert.Equal(1, game.Children("holdCar"));
+        PoliceCar police = Police(game, 0);
+        Assert.Equal("police1(Clone)", police.gameObject.name);
+        Assert.True(Vector3.Distance(police.transform.position, game.Car.transform.position) > 35f);
+        Assert.True(game.Shows("edgeLayer/edge/police1"));
+        float before = Vector3.Distance(police.transform.position, game.Car.transform.position);
+        game.Run("frames 60");
+        Assert.True(Vector3.Distance(police.transform.position, game.Car.transform.position) < before - 10f);
+        game.Run("frames 90");
+        Assert.Null(game.Find("edgeLayer/edge/police1"));
+    }
+
+    [Fact]
+    public void MorePoliceAndFasterTypesComeAsTheScoreGrowsAndTheFarthestGoesAtTheCap()
+    {
+        using var game = new TestGame(2);
+        game.Run("call homeLayer startGame", "frames 1");
+        GameControl control = game.Find("gameLayer").GetComponent<GameControl>();
+        GameData.Instance.curScore = 1500;
+        for (int i = 0; i < 4; i++) game.Run("frames 12", "call gameLayer generatePolice");
+        Assert.Equal(4, game.Children("holdCar"));
+        Assert.All(Enumerable.Range(0, 4), i => Assert.Equal("police1(Clone)", game.Find("holdCar/" + i).name));
+        game.Find("holdCar/2").transform.position = game.Car.transform.position + new Vector3(0, 60);
+        game.Run("call gameLayer generatePolice", "frames 1");
+        Assert.Equal(3, game.Children("holdCar"));
+        Assert.DoesNotContain(Enumerable.Range(0, 3), i => Vector3.Distance(game.Find("holdCar/" + i).transform.position, game.Car.transform.position) > 50);
+        GameData.Instance.curScore = 4500;
+        game.Run("call gameLayer generatePolice", "call gameLayer generatePolice");
+        Assert.Equal("police3(Clone)", game.Find("holdCar/4").name);
+    }
+
+    [Fact]
+    public void ThreeNearMissesBoostThenStartRevengeWhichEnds()
+    {
+        using var game = new TestGame(2);
+        game.Run("call homeLayer startGame", "frames 70");
+        NearMiss(game);
+        Assert.Equal(1, game.Ui.getBigTimeCount());
+        Assert.True(game.Shows("gameUiLayer/near/n1s") && game.Shows("gameUiLayer/Faster_Effect_01"));
+        Assert.NotNull(game.Find("gameLayer/car(Clone)/carTrail(Clone)"));
+        Assert.Equal("+80", game.Find("holdText/0").GetComponent<TextMesh>().text);
+        int score = GameData.Instance.curScore;
+        game.Run("frames 130");
+        Assert.Null(game.Find("gameLayer/car(Clone)/carTrail(Clone)"));
+        NearMiss(game);
+        Assert.True(game.Shows("gameUiLayer/near/n2s"));
+        game.Run("frames 130");
+        NearMiss(game);
+        Assert.True(game.Shows("gameUiLayer/near/n3s") && game.Shows("gameUiLayer/Slider") && game.Shows("gameUiLayer/Revenge_Effect_01"));
+        Assert.True(GameData.Instance.curScore >= score + 80 + 200);
+        Assert.Contains(Enumerable.Range(0, game.Children("holdText")), i => game.Find("holdText/" + i).GetComponent<TextMesh>().text == "+200");
+        Assert.True(Car(game).getRevengeMode());
+        Assert.True(game.Shows("holdCar/0/revenge"));
+        game.Run("frames 120");
+        Assert.Equal(0.5f, game.Car.transform.localScale.x);
+        game.Run("frames 200");
+        Assert.False(Car(game).getRevengeMode());
+        Assert.False(game.Shows("gameUiLayer/Slider") || game.Shows("gameUiLayer/near/n3s"));
+        Assert.Equal(0, game.Ui.getBigTimeCount());
+        game.Run("frames 60");
+        Assert.Equal(0.35f, game.Car.transform.localScale.x);
+    }
+}
