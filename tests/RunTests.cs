@@ -160,4 +160,121 @@ public class RunTests
         game.Run("frames 60");
         Assert.Equal(0.35f, game.Car.transform.localScale.x);
     }
+
+    private static bool HoldsText(TestGame game, string text)
+        => Enumerable.Range(0, game.Children("holdText")).Any(i => game.Find("holdText/" + i).GetComponent<TextMesh>().text == text);
+
+    [Fact]
+    public void CrashesWreckPoliceCarsCostALifeAndCountForTheTask()
+    {
+        using var game = new TestGame(5, d => { d.LifeLevel = 1; d.Coin = 100; });
+        game.Run("call homeLayer startGame", "frames 70");
+        Police(game, 0).transform.position = game.Car.transform.position + new Vector3(30, -10);
+        game.Run("frames 300");
+        Assert.Equal(2, game.Children("holdCar"));
+        Police(game, 1).transform.position = Police(game, 0).transform.position + new Vector3(0.5f, 0);
+        string output = game.Run("frames 1");
+        Assert.Contains("vibrate", output);
+        Assert.Equal(0, game.Children("holdCar"));
+        Assert.Equal(1, game.Children("holdCarEffect"));
+        Assert.Equal(1, game.Children("holdEmoji"));
+        Assert.Equal(1, game.Children("holdCoin"));
+        Assert.True(HoldsText(game, "+40"));
+        Assert.Equal(2f / 5f, game.Find("gameUiLayer/task").GetComponent<Slider>().value);
+        Assert.Equal(2, game.Field<int>(game.Ui, "lifeCount"));
+
+        game.Run("frames 480");
+        Assert.Equal(1, game.Field<int>(game.Ui, "lifeCount"));
+        Assert.False(game.Shows("gameUiLayer/life/l2s"));
+        Assert.Equal(2, game.Children("holdCarEffect"));
+        Assert.True(HoldsText(game, "+20"));
+        Assert.Equal(3f / 5f, game.Find("gameUiLayer/task").GetComponent<Slider>().value);
+        Assert.Equal(3, GameData.Instance.curDestroyCar);
+    }
+
+    [Fact]
+    public void AShieldOrRevengeKeepsTheLifeWhenAPoliceCarHits()
+    {
+        using var game = new TestGame(2, d => d.LifeLevel = 1);
+        game.Run("call homeLayer startGame", "frames 70");
+        Car(game).addShield(5f);
+        game.Run("frames 240");
+        Assert.Equal(0, game.Children("holdCar"));
+        Assert.Equal(2, game.Field<int>(game.Ui, "lifeCount"));
+        Assert.NotNull(game.Find("gameLayer/car(Clone)/Shield_Effect_01(Clone)"));
+        game.Run("frames 60");
+        Assert.Null(game.Find("gameLayer/car(Clone)/Shield_Effect_01(Clone)"));
+    }
+
+    [Fact]
+    public void AnItemAppearsNearTheCarGlidesToItAndIsPickedUp()
+    {
+        using var game = new TestGame(7, d => d.LifeLevel = 2);
+        game.Run("call homeLayer startGame", "frames 680");
+        GameObject bomb = game.Find("holdItem/0");
+        Assert.Equal("bomb(Clone)", bomb.name);
+        Assert.InRange(Vector3.Distance(bomb.transform.position, game.Car.transform.position), 7f, 15f);
+        Assert.True(game.Shows("edgeLayer/edge/bomb1"));
+        Assert.Equal(1, game.Children("holdCar"));
+        int effects = game.Children("holdCarEffect");
+        bomb.transform.position = game.Car.transform.position + new Vector3(2, 1);
+        game.Run("frames 10");
+        Assert.Null(game.Find("holdItem/0"));
+        Assert.Null(game.Find("edgeLayer/edge/bomb1"));
+        Assert.Equal(0, game.Children("holdCar"));
+        Assert.Equal(effects + 1, game.Children("holdCarEffect"));
+        Assert.Equal(1f / 2f, game.Find("gameUiLayer/task").GetComponent<Slider>().value);
+    }
+
+    [Fact]
+    public void AMagnetWidensThePickUpDistanceForFiveSeconds()
+    {
+        using var game = new TestGame(2, d => d.LifeLevel = 2);
+        game.Run("call homeLayer startGame", "frames 680");
+        GameObject magnet = game.Find("holdItem/0");
+        Assert.Equal("magnet(Clone)", magnet.name);
+        magnet.transform.position = game.Car.transform.position + new Vector3(2, 2);
+        game.Run("frames 10");
+        CarMove car = Car(game);
+        Assert.Equal(6f, car.getPickupDistance());
+        Assert.NotNull(game.Find("gameLayer/car(Clone)/Magnet_Effect_01(Clone)"));
+        game.Run("frames 300");
+        Assert.Equal(3f, car.getPickupDistance());
+        Assert.Null(game.Find("gameLayer/car(Clone)/Magnet_Effect_01(Clone)"));
+    }
+
+    [Fact]
+    public void ItemsLeftAloneFadeAfterTenSeconds()
+    {
+        using var game = new TestGame(7, d => d.LifeLevel = 2);
+        game.Run("call homeLayer startGame", "frames 680");
+        GameObject bomb = game.Find("holdItem/0");
+        bomb.transform.position = game.Car.transform.position + new Vector3(-500, 0);
+        Car(game).addShield(20f);
+        game.Run("frames 620");
+        Assert.True(bomb.GetComponent<Renderer>().material.color.a < 1);
+        game.Run("frames 260");
+        Assert.True(bomb == null);
+        Assert.Null(game.Find("edgeLayer/edge/bomb1"));
+    }
+
+    [Fact]
+    public void CoinsGlideToTheCarAndAddToTheSavedTotal()
+    {
+        using var game = new TestGame(2, d => { d.LifeLevel = 1; d.Coin = 100; });
+        game.Run("call homeLayer startGame", "frames 270");
+        Assert.Equal(100 + 10 + 10, GameData.Instance.Coin);
+        Assert.Equal(2, Enumerable.Range(0, game.Children("holdText")).Count(i => game.Find("holdText/" + i).GetComponent<TextMesh>().text == "金币+10"));
+        Assert.Equal(0, game.Children("holdCoin"));
+        game.Ui.generateItemCoin(game.Car.transform.position + new Vector3(2.5f, 0), 30);
+        game.Run("frames 1");
+        Assert.Equal(1, game.Children("holdCoin"));
+        game.Run("frames 20");
+        Assert.Equal(0, game.Children("holdCoin"));
+        Assert.Equal(150, GameData.Instance.Coin);
+        Assert.Equal("150", game.Text("gameUiLayer/coin/num"));
+        Assert.Equal(50, GameData.Instance.curCoin);
+        TestGame.ReloadGameData();
+        Assert.Equal(150, GameData.Instance.Coin);
+    }
 }
