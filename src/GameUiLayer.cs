@@ -516,16 +516,6 @@ public class GameUiLayer : MonoBehaviour
             transform.Find("near").gameObject.SetActive(true);
             transform.Find("near").Find("n" + bigTimeCount + "s").gameObject.SetActive(true);
         }
-        if (bigTimeCount == 3)
-        {
-            showBigTime();
-
-            //出特效
-            transform.Find("near").Find("Fire_Effect_01").gameObject.SetActive(true);
-            transform.Find("near").Find("Fire_Effect_02").gameObject.SetActive(true);
-            transform.Find("near").Find("Fire_Effect_03").gameObject.SetActive(true);
-        }
-
         if (bigTimeCount == 1)
         {
             GameObject car = GameObject.FindWithTag("car");
@@ -549,6 +539,16 @@ public class GameUiLayer : MonoBehaviour
             GameData.Instance.curScore += 200;
             scoreShakeScale();
             showRevengeAni();
+        }
+
+        if (bigTimeCount == 3)
+        {
+            showBigTime();
+
+            //出特效
+            transform.Find("near").Find("Fire_Effect_01").gameObject.SetActive(true);
+            transform.Find("near").Find("Fire_Effect_02").gameObject.SetActive(true);
+            transform.Find("near").Find("Fire_Effect_03").gameObject.SetActive(true);
         }
     }
 

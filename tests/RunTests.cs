@@ -277,4 +277,95 @@ public class RunTests
         TestGame.ReloadGameData();
         Assert.Equal(150, GameData.Instance.Coin);
     }
+
+    [Fact]
+    public void ADoneTaskRaisesTheLevelAndShowsTheSuccessScreen()
+    {
+        using var game = new TestGame(1, d => d.HistoryScore = 100);
+        game.Run("call homeLayer startGame", "frames 70");
+        Assert.Equal("复仇1次", game.Text("gameUiLayer/taskTitle"));
+        NearMiss(game);
+        game.Run("frames 130");
+        NearMiss(game);
+        game.Run("frames 130");
+        NearMiss(game);
+        Assert.Equal(2, GameData.Instance.Level);
+        Assert.False(game.Shows("successLayer"));
+        string output = game.Run("frames 61");
+        Assert.Contains("ad: interstitial 2 shown", output);
+        Assert.True(game.Shows("successLayer/successContentBg(Clone)"));
+        Assert.Equal("1", game.Text("successLayer/successContentBg(Clone)/level/num"));
+        int score = GameData.Instance.curScore;
+        Assert.True(score > 80 + 80 + 200);
+        Assert.Equal("" + score, game.Text("successLayer/successContentBg(Clone)/score/num"));
+        Assert.Equal("" + score, game.Text("successLayer/successContentBg(Clone)/scoreHistory/num"));
+        Assert.Equal(score, GameData.Instance.HistoryScore);
+        game.Run("frames 60");
+        Assert.Equal(score, GameData.Instance.curScore);
+    }
+
+    [Fact]
+    public void LosingTheLivesOffersAReliveAfterAnAdThenTheFailScreen()
+    {
+        using var game = new TestGame(2, d => d.HistoryScore = 5000);
+        string output = game.Run("call homeLayer startGame", "frames 260");
+        Assert.Contains("sound: pop", output);
+        Assert.True(game.Shows("reliveLayer/waitContentBg(Clone)"));
+        Assert.Equal("16%", game.Text("reliveLayer/waitContentBg(Clone)/progressTitle2"));
+        Assert.Equal(game.Text("gameUiLayer/currentScore/num"), game.Text("reliveLayer/waitContentBg(Clone)/score/num"));
+        Assert.Equal("5000", game.Text("reliveLayer/waitContentBg(Clone)/scoreHistory/num"));
+        Assert.Null(game.Find("reliveLayer/countdown(Clone)"));
+        game.Run("frames 60");
+        Assert.True(game.Shows("reliveLayer/countdown(Clone)"));
+        game.Run("frames 60");
+        Assert.InRange(game.Find("reliveLayer/countdown(Clone)/progress").GetComponent<Image>().fillAmount, 0.7f, 0.85f);
+
+        Assert.Contains("ad: interstitial 3 shown", game.Run("call reliveLayer/countdown(Clone) countdownClick"));
+        game.Run("frames 31");
+        Assert.False(game.Shows("reliveLayer"));
+        Assert.Equal(1, game.Field<int>(game.Ui, "lifeCount"));
+        Assert.True(game.Shows("gameUiLayer/life/l1s"));
+        int score = GameData.Instance.curScore;
+        Vector3 position = game.Car.transform.position;
+        game.Run("frames 60");
+        Assert.True(GameData.Instance.curScore > score);
+        Assert.True(Vector3.Distance(position, game.Car.transform.position) > 3);
+
+        Car(game).lostLife();
+        Assert.True(game.Shows("failLayer/failContentBg(Clone)"));
+        Assert.Equal(("1", "" + GameData.Instance.curScore, "5000"), (game.Text("failLayer/failContentBg(Clone)/level/num"),
+            game.Text("failLayer/failContentBg(Clone)/score/num"), game.Text("failLayer/failContentBg(Clone)/scoreHistory/num")));
+        Assert.False(game.Shows("reliveLayer"));
+    }
+
+    [Fact]
+    public void ACountdownLeftToRunOutShowsTheFailScreen()
+    {
+        using var game = new TestGame(2);
+        game.Run("call homeLayer startGame", "frames 260");
+        Assert.True(game.Shows("reliveLayer"));
+        Assert.Contains("ad: interstitial 2 shown", game.Run("frames 360"));
+        Assert.False(game.Shows("reliveLayer"));
+        Assert.True(game.Shows("failLayer/failContentBg(Clone)"));
+        Assert.True(game.Shows("failLayer/home(Clone)") && game.Shows("failLayer/restart(Clone)"));
+    }
+
+    [Fact]
+    public void ABestScoreAndTheSavedTotalsSurviveARestart()
+    {
+        using var game = new TestGame(1, d => { d.HistoryScore = 30; d.Coin = 7; });
+        game.Run("call homeLayer startGame", "frames 70");
+        NearMiss(game);
+        game.Run("frames 130");
+        NearMiss(game);
+        game.Run("frames 130");
+        NearMiss(game);
+        game.Run("frames 70");
+        int best = GameData.Instance.HistoryScore, coins = GameData.Instance.Coin;
+        Assert.True(best > 30);
+        TestGame.ReloadGameData();
+        Program.Start();
+        Assert.Equal((2, best, coins), (GameData.Instance.Level, GameData.Instance.HistoryScore, GameData.Instance.Coin));
+        Assert.Equal("" + coins, game.Text("homeLayer/coin/num"));
+    }
 }
