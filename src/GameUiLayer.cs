@@ -946,8 +946,7 @@ public class GameUiLayer : MonoBehaviour
         GameControl gameControl = GameObject.FindWithTag("gameLayer").gameObject.GetComponent<GameControl>();
 
         gameControl.stopGame();
-        GameData.Instance.curScore = 0;
-        GameData.Instance.curCoin = 0;
+        resetData();
 
         GameObject.FindWithTag("gameUiLayer").SetActive(false);
 
