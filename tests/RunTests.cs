@@ -11,7 +11,7 @@ public class RunTests
     private static PoliceCar Police(TestGame game, int index) => game.Find("holdCar/" + index).GetComponent<PoliceCar>();
 
     // Puts a police car just behind the car, inside its speed-up distance but not touching it.
-    private static void NearMiss(TestGame game)
+    internal static void NearMiss(TestGame game)
     {
         CarMove car = Car(game);
         PoliceCar police = Police(game, 0);
