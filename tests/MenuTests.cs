@@ -263,6 +263,10 @@ public class MenuTests
         game.Run("call gameOverLayer gotoHome", "frames 1");
         Assert.Null(game.Find("gameOverLayer"));
         Assert.True(game.Shows("homeLayer"));
+        game.Run("open gameOverLayer", "frames 1");
+        Assert.Contains("startGame", game.Run("call gameOverLayer restartGame", "frames 1"));
+        Assert.Null(game.Find("gameOverLayer"));
+        Assert.NotNull(game.Car);
     }
 
     [Fact]
