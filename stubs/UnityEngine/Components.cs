@@ -63,7 +63,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) => positions[index];
 
         internal override void OnCloned() { base.OnCloned(); positions = (Vector3[])positions.Clone(); }
     }
@@ -81,11 +80,10 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect textureRect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-            => new Sprite { name = texture.name, texture = texture, textureRect = rect };
+            => new Sprite { name = texture.name, textureRect = rect };
     }
 
     public class AudioClip : Object { }
@@ -145,7 +143,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
     }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 1f / 60f;
-        public static int frameCount { get; internal set; }
     }
 
     public static class Screen
