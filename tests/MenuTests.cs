@@ -19,6 +19,17 @@ public class MenuTests
 
     private static void ReachFail(TestGame game) => game.Run("call homeLayer startGame", "frames 260", "frames 360");
 
+    // Opens the upgrade screen from the success or fail screen, whose part at probe hides, then goes back.
+    private static void UpgradeAndBack(TestGame game, string screen, string probe)
+    {
+        game.Run("call " + screen + " gotoUpgrade", "frames 1");
+        Assert.True(game.Shows("upgradeLayer/upgradeContent(Clone)"));
+        Assert.Equal(0f, game.Find(screen + "/" + probe).transform.localScale.x);
+        game.Run("call upgradeLayer/upgradeContent(Clone) back", "frames 31");
+        Assert.False(game.Shows("upgradeLayer"));
+        Assert.Equal(1f, game.Find(screen + "/" + probe).transform.localScale.x);
+    }
+
     [Fact]
     public void HomeShowsTheCoinsAndOpensAndClosesTheHelp()
     {
@@ -83,12 +94,7 @@ public class MenuTests
         game.Run("call successLayer getRewardVideo");
         Assert.Equal(1030, GameData.Instance.Coin);
 
-        game.Run("call successLayer gotoUpgrade", "frames 1");
-        Assert.True(game.Shows("upgradeLayer/upgradeContent(Clone)"));
-        Assert.Equal(0f, game.Find("successLayer/successContentBg(Clone)").transform.localScale.x);
-        game.Run("call upgradeLayer/upgradeContent(Clone) back", "frames 31");
-        Assert.False(game.Shows("upgradeLayer"));
-        Assert.Equal(1f, game.Find("successLayer/successContentBg(Clone)").transform.localScale.x);
+        UpgradeAndBack(game, "successLayer", "successContentBg(Clone)");
 
         game.Run("call successLayer gotoShop", "frames 1");
         Assert.True(game.Shows("shopLayer(Clone)/Scroll View/9"));
@@ -109,12 +115,7 @@ public class MenuTests
         Assert.Equal(("3", "" + GameData.Instance.curScore, "999"), (game.Text("failLayer/failContentBg(Clone)/level/num"),
             game.Text("failLayer/failContentBg(Clone)/score/num"), game.Text("failLayer/failContentBg(Clone)/scoreHistory/num")));
 
-        game.Run("call failLayer gotoUpgrade", "frames 1");
-        Assert.True(game.Shows("upgradeLayer/upgradeContent(Clone)"));
-        Assert.Equal(0f, game.Find("failLayer/restart(Clone)").transform.localScale.x);
-        game.Run("call upgradeLayer/upgradeContent(Clone) back", "frames 31");
-        Assert.False(game.Shows("upgradeLayer"));
-        Assert.Equal(1f, game.Find("failLayer/restart(Clone)").transform.localScale.x);
+        UpgradeAndBack(game, "failLayer", "restart(Clone)");
 
         game.Run("call failLayer gotoShop", "frames 1");
         Assert.Equal(10, game.Children("shopLayer(Clone)/Scroll View"));
