@@ -200,6 +200,8 @@ public class MenuTests
         CarMove car = game.Car.GetComponent<CarMove>();
         Assert.Equal((6.6f, 2.0f + 0.2f * 8), (game.Field<float>(car, "m_carSpeedInit"), game.Field<float>(car, "m_speedUpTime")));
         Assert.Equal(5.00f + 10 * 0.3f, game.Field<float>(game.Ui, "bigTimes"));
+        game.Run("frames 70");
+        Assert.Equal(6.5f + 0.6f, game.Field<float>(game.Find("holdCar/0").GetComponent<PoliceCar>(), "m_carSpeedInit"));
     }
 
     [Fact]
