@@ -428,7 +428,7 @@ public class CarMove : MonoBehaviour {
                 }
 
                 touchRecovery = false;
-                m_carSpeed = m_carSpeedInit;
+                m_carSpeed = m_hasSpeedUp ? m_carSpeedInit + m_carSpeddUpOffset : m_carSpeedInit;
                 m_carSpeedOffset = 0.001f;
                 m_carRotationOffset = m_carRotationOffsetInit;
                 m_wheelWidth = m_wheelWidthInit;
@@ -522,10 +522,11 @@ public class CarMove : MonoBehaviour {
     public bool touchUp()
     {
         bool flag = true;
+        float carSpeedMax = m_hasSpeedUp ? m_carSpeedInit + m_carSpeddUpOffset : m_carSpeedInit;
         m_carSpeed += m_carSpeedOffset;
-        if (m_carSpeed > m_carSpeedInit)
+        if (m_carSpeed > carSpeedMax)
         {
-            m_carSpeed = m_carSpeedInit;
+            m_carSpeed = carSpeedMax;
         }
         else
         {
@@ -665,7 +666,7 @@ public class CarMove : MonoBehaviour {
                 angle += 360.0f;
             }
         }
-        return Mathf.Lerp(m_carRotation, angle, Time.deltaTime * 10.0f);
+        return Mathf.LerpAngle(m_carRotation, angle, Time.deltaTime * 10.0f);
     }
 
     public float getRotation()
