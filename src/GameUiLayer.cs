@@ -970,8 +970,8 @@ public class GameUiLayer : MonoBehaviour
 
     public void invisibleTutorial()
     {
-        transform.Find("left").gameObject.SetActive(false);
-        transform.Find("right").gameObject.SetActive(false);
+        transform.Find("left(Clone)").gameObject.SetActive(false);
+        transform.Find("right(Clone)").gameObject.SetActive(false);
     }
 
     public void visibleRevengeBox()

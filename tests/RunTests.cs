@@ -37,6 +37,8 @@ public class RunTests
         Assert.Equal(new[] { "-", "-", "num/Serialnumber_3", "num/Serialnumber_1" }, new[] { 1, 2, 3, 4 }.Select(i => Digit("gameUiLayer/nextLevel/l" + i)));
         Assert.True(game.Shows("gameUiLayer/left(Clone)") && game.Shows("gameUiLayer/right(Clone)"));
         Assert.Equal(1, GameData.Instance.TutorialTimes);
+        game.Run("call gameUiLayer invisibleTutorial");
+        Assert.False(game.Shows("gameUiLayer/left(Clone)") || game.Shows("gameUiLayer/right(Clone)"));
     }
 
     [Fact]
@@ -140,7 +142,9 @@ public class RunTests
         Assert.NotNull(game.Find("gameLayer/car(Clone)/carTrail(Clone)"));
         Assert.Equal("+80", game.Find("holdText/0").GetComponent<TextMesh>().text);
         int score = GameData.Instance.curScore;
-        game.Run("frames 130");
+        game.Run("touch 600 300", "frames 5", "release", "frames 40");
+        Assert.Equal(game.Field<float>(Car(game), "m_carSpeedInit") + 3f, game.Field<float>(Car(game), "m_carSpeed"));
+        game.Run("frames 85");
         Assert.Null(game.Find("gameLayer/car(Clone)/carTrail(Clone)"));
         NearMiss(game);
         Assert.True(game.Shows("gameUiLayer/near/n2s"));
