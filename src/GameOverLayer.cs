@@ -125,12 +125,12 @@ public class GameOverLayer : MonoBehaviour {
     public void gotoHome() {
         Sound.PlayEffect2("Click");
         Destroy(GameObject.FindWithTag("gameOverLayer"));
-        GameObject homeLayer = GameObject.FindWithTag("homeLayer");
-        homeLayer.SetActive(true);
+        GameControl gameControl = GameObject.FindWithTag("gameLayer").gameObject.GetComponent<GameControl>();
+        gameControl.showHomeLayer();
     }
 
     public void upCar() {
-        if (GameData.Instance.CarLevel < carLevel.Length && GameData.Instance.TotalScore > carLevel[GameData.Instance.CarLevel]) {
+        if (GameData.Instance.CarLevel < carLevel.Length && GameData.Instance.TotalScore >= carLevel[GameData.Instance.CarLevel]) {
             Sound.PlayEffect2("Click");
             GameData.Instance.TotalScore -= carLevel[GameData.Instance.CarLevel];
             GameData.Instance.CarLevel++;
@@ -140,7 +140,7 @@ public class GameOverLayer : MonoBehaviour {
     }
 
     public void upBoost() {
-        if (GameData.Instance.BoostLevel < boostLevel.Length && GameData.Instance.TotalScore > boostLevel[GameData.Instance.BoostLevel]) {
+        if (GameData.Instance.BoostLevel < boostLevel.Length && GameData.Instance.TotalScore >= boostLevel[GameData.Instance.BoostLevel]) {
             Sound.PlayEffect2("Click");
             GameData.Instance.TotalScore -= boostLevel[GameData.Instance.BoostLevel];
             GameData.Instance.BoostLevel++;
@@ -150,7 +150,7 @@ public class GameOverLayer : MonoBehaviour {
     }
 
     public void upRevenge() {
-        if (GameData.Instance.RevengeLevel < revengeLevel.Length && GameData.Instance.TotalScore > revengeLevel[GameData.Instance.RevengeLevel]) {
+        if (GameData.Instance.RevengeLevel < revengeLevel.Length && GameData.Instance.TotalScore >= revengeLevel[GameData.Instance.RevengeLevel]) {
             Sound.PlayEffect2("Click");
             GameData.Instance.TotalScore -= revengeLevel[GameData.Instance.RevengeLevel];
             GameData.Instance.RevengeLevel++;
@@ -160,7 +160,7 @@ public class GameOverLayer : MonoBehaviour {
     }
 
     public void upLife() {
-        if (GameData.Instance.LifeLevel < lifeLevel.Length && GameData.Instance.TotalScore > lifeLevel[GameData.Instance.LifeLevel]) {
+        if (GameData.Instance.LifeLevel < lifeLevel.Length && GameData.Instance.TotalScore >= lifeLevel[GameData.Instance.LifeLevel]) {
             Sound.PlayEffect2("Click");
             GameData.Instance.TotalScore -= lifeLevel[GameData.Instance.LifeLevel];
             GameData.Instance.LifeLevel++;

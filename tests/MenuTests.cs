@@ -251,7 +251,7 @@ public class MenuTests
     public void TheGameOverScreenSpendsTheTotalScoreOnUpgrades()
     {
         using var game = new TestGame(2, d => { d.HistoryScore = 1500; d.Coin = 60; d.TotalScore = 21500; d.LifeLevel = 1; });
-        game.Run("open gameOverLayer", "frames 1");
+        game.Run("call homeLayer startGame", "open gameOverLayer", "frames 1");
         Assert.Equal(("1500", "60", "分数 0", "最高分 1500", "21500分"), (game.Text("gameOverLayer/historyScore/num"), game.Text("gameOverLayer/coin/num"),
             game.Text("gameOverLayer/left/num"), game.Text("gameOverLayer/right/num"), game.Text("gameOverLayer/pts/num")));
         Assert.Equal(("等级0", "1千", "200千"), (game.Text("gameOverLayer/bottom/car/level"), game.Text("gameOverLayer/bottom/car/scoreUp/num"),
