@@ -240,8 +240,9 @@ public class GameData
 
 	public void showInterstitial (string index)
 	{
-		AndroidJavaClass jc = new AndroidJavaClass ("com.minigame.util.AdUtil");
-		jc.CallStatic ("showGameInterstitialAd", index);
+		using (AndroidJavaClass jc = new AndroidJavaClass ("com.minigame.util.AdUtil")) {
+			jc.CallStatic ("showGameInterstitialAd", index);
+		}
 	}
 
 	public void judgeHomeAd ()

@@ -104,7 +104,9 @@ public class ShopContentNew : MonoBehaviour
     public void showInterstitial3()
     {
         // Calls a static method of a Java activity class through Unity's Android bridge.
-        AndroidJavaClass javaClass = new AndroidJavaClass("com.minigame.rhythmmaster.vivo.UnityPlayerActivity");
-        javaClass.CallStatic("showUnclockInterstitialAd");
+        using (AndroidJavaClass javaClass = new AndroidJavaClass("com.minigame.rhythmmaster.vivo.UnityPlayerActivity"))
+        {
+            javaClass.CallStatic("showUnclockInterstitialAd");
+        }
     }
 }

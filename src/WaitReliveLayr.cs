@@ -122,15 +122,17 @@ public class WaitReliveLayr : MonoBehaviour
 
      public  bool getAdStatus(){
         bool result = false;
-        AndroidJavaClass jc = new AndroidJavaClass ("com.minigame.util.AdUtil");  
-        result = jc.CallStatic<bool> ("getAdStatus");  
+        using (AndroidJavaClass jc = new AndroidJavaClass ("com.minigame.util.AdUtil")) {
+            result = jc.CallStatic<bool> ("getAdStatus");
+        }
         return result;
     }
 
      public  bool getAdCache(){
         bool result = false;
-        AndroidJavaClass jc = new AndroidJavaClass ("com.minigame.util.AdUtil");  
-        result = jc.CallStatic<bool> ("getAdCache");  
+        using (AndroidJavaClass jc = new AndroidJavaClass ("com.minigame.util.AdUtil")) {
+            result = jc.CallStatic<bool> ("getAdCache");
+        }
         return result;
     }
 }

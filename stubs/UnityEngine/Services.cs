@@ -133,7 +133,7 @@ namespace UnityEngine
 
     // Unity's bridge to Java on Android: here it calls the static method of the class in the
     // stand-ins that has the same full name.
-    public class AndroidJavaClass
+    public class AndroidJavaClass : IDisposable
     {
         private readonly Type type;
 
@@ -146,6 +146,8 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) => Call(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => (T)Call(methodName, args);
         private object Call(string methodName, object[] args) => type.GetMethod(methodName).Invoke(null, args);
+        // No native handle stands behind the stand-in: nothing to release.
+        public void Dispose() { }
     }
 }
 
