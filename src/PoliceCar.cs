@@ -172,9 +172,9 @@ public class PoliceCar : MonoBehaviour
 
                 // Velocity follows the heading after this frame's turn: heading 90 at speed 6.5
                 // moves 6.5 units per second straight up.
-                float xx = Mathf.Cos(angle * Mathf.Deg2Rad) * m_carSpeed;
-                float yy = Mathf.Sin(angle * Mathf.Deg2Rad) * m_carSpeed;
-                transform.position += new Vector3(xx, yy, 0) * Time.deltaTime;
+                float xSpeed = Mathf.Cos(angle * Mathf.Deg2Rad) * m_carSpeed;
+                float ySpeed = Mathf.Sin(angle * Mathf.Deg2Rad) * m_carSpeed;
+                transform.position += new Vector3(xSpeed, ySpeed, 0) * Time.deltaTime;
                 transform.rotation = Quaternion.Euler(0, 0, m_carRotation);
                 // The shadow's local offset is counter-rotated so it always lands 0.4 units
                 // straight down in world space, before scaling: rotation 90 gives local (-0.4, 0),
@@ -219,8 +219,8 @@ public class PoliceCar : MonoBehaviour
         {
             CarMove cm = car.GetComponent<CarMove>();
             Vector3 carPos = cm.getRealPosition();
-            float _x = carPos.x - policePos.x;
-            float _y = carPos.y - policePos.y;
+            float diffX = carPos.x - policePos.x;
+            float diffY = carPos.y - policePos.y;
             float dis = Vector3.Distance(policePos, carPos);
             // Inside speedUpDistance this car runs 2 below its base speed and calls speedUp on the
             // player every frame it stays that close.
@@ -233,19 +233,19 @@ public class PoliceCar : MonoBehaviour
             {
                 m_carSpeed = m_carSpeedInit;
             }
-            // Turns the offset into a 0 to 360 bearing, 57.29578 being degrees per radian. Atan
+            // Turns the offset into a 0 to 360 bearing in degrees. Atan
             // alone covers only -90 to 90, so left-side offsets add 180 and lower-right ones add
             // 360: offset (-1, 1) gives -45 + 180 = 135, and (1, -1) gives -45 + 360 = 315.
-            float angle = Mathf.Atan(_y / _x) * 57.29578f;
-            if (_x < 0 && _y >= 0)
+            float angle = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
+            if (diffX < 0 && diffY >= 0)
             {
                 angle = 180 + angle;
             }
-            else if (_x < 0 && _y < 0)
+            else if (diffX < 0 && diffY < 0)
             {
                 angle = 180 + angle;
             }
-            else if (_x >= 0 && _y < 0)
+            else if (diffX >= 0 && diffY < 0)
             {
                 angle = 360 + angle;
             }
