@@ -22,7 +22,7 @@ public class CarMove : MonoBehaviour {
     private float m_wheelWidthInit = 0.3f;
     private float m_carSpeedOffset = 0.001f;
     private float m_carSpeedInit = 6.0f;
-    private float m_carSpeddUpOffset = 3.0f;
+    private float m_carSpeedUpOffset = 3.0f;
     private float m_anchorOffset = 1.5f;
     private float m_anchorOffsetProp = 1.0f;
 
@@ -212,8 +212,8 @@ public class CarMove : MonoBehaviour {
             magnetTime = magnet;
             GameObject clone = Instantiate(magnetPrefab, transform);
             // 加了补偿后需要向坐标方向偏移
-            float xOffset = -(float)Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffsetProp;
-            float yOffset = -(float)Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffsetProp;
+            float xOffset = -Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffsetProp;
+            float yOffset = -Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffsetProp;
             clone.transform.position += new Vector3(xOffset, yOffset, 0f);
 
             hasMagnet = true;
@@ -232,8 +232,8 @@ public class CarMove : MonoBehaviour {
             shieldTime = shield;
             GameObject clone = Instantiate(shieldPrefab, transform);
             // 加了补偿后需要向坐标方向偏移
-            float xOffset = -(float)Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffsetProp;
-            float yOffset = -(float)Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffsetProp;
+            float xOffset = -Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffsetProp;
+            float yOffset = -Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffsetProp;
             clone.transform.position += new Vector3(xOffset, yOffset, 0f);
 
             hasShield = true;
@@ -376,14 +376,14 @@ public class CarMove : MonoBehaviour {
         changeRotation();
       
         float carAngle = getAngle();
-        float xSpeed = (float)Mathf.Cos(carAngle * Mathf.PI / 180) * m_carSpeed;
-        float ySpeed = (float)Mathf.Sin(carAngle * Mathf.PI / 180) * m_carSpeed;
+        float xSpeed = Mathf.Cos(carAngle * Mathf.PI / 180) * m_carSpeed;
+        float ySpeed = Mathf.Sin(carAngle * Mathf.PI / 180) * m_carSpeed;
         transform.position += new Vector3(xSpeed, ySpeed, 0) * Time.deltaTime;
         transform.rotation = Quaternion.Euler(0, 0, m_carRotation);
 
         //阴影偏差点
-        float xOffset = -(float)Mathf.Sin(m_carRotation * Mathf.PI / 180) * 0.6f;
-        float yOffset = -3.0f - (float)Mathf.Sin((m_carRotation + 90) * Mathf.PI / 180) * 0.6f;
+        float xOffset = -Mathf.Sin(m_carRotation * Mathf.PI / 180) * 0.6f;
+        float yOffset = -3.0f - Mathf.Sin((m_carRotation + 90) * Mathf.PI / 180) * 0.6f;
       
         transform.Find("shadow").localPosition = new Vector3(xOffset, yOffset, 0f);
      
@@ -428,7 +428,7 @@ public class CarMove : MonoBehaviour {
                 }
 
                 touchRecovery = false;
-                m_carSpeed = m_hasSpeedUp ? m_carSpeedInit + m_carSpeddUpOffset : m_carSpeedInit;
+                m_carSpeed = m_hasSpeedUp ? m_carSpeedInit + m_carSpeedUpOffset : m_carSpeedInit;
                 m_carSpeedOffset = 0.001f;
                 m_carRotationOffset = m_carRotationOffsetInit;
                 m_wheelWidth = m_wheelWidthInit;
@@ -476,12 +476,12 @@ public class CarMove : MonoBehaviour {
             touchDown();
 
             float angle = getAngle() + 90;
-            float xOffset = (float)Mathf.Cos(angle * Mathf.PI / 180) * m_wheelWidth;
-            float yOffset = (float)Mathf.Sin(angle * Mathf.PI / 180) * m_wheelWidth;
+            float xOffset = Mathf.Cos(angle * Mathf.PI / 180) * m_wheelWidth;
+            float yOffset = Mathf.Sin(angle * Mathf.PI / 180) * m_wheelWidth;
 
             //加了补偿后需要向坐标方向偏移
-            float xOffset2 = -(float)Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
-            float yOffset2 = -(float)Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+            float xOffset2 = -Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+            float yOffset2 = -Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
 
             m_vertexCount++;
             line.numPositions = m_vertexCount;
@@ -522,7 +522,7 @@ public class CarMove : MonoBehaviour {
     public bool touchUp()
     {
         bool flag = true;
-        float carSpeedMax = m_hasSpeedUp ? m_carSpeedInit + m_carSpeddUpOffset : m_carSpeedInit;
+        float carSpeedMax = m_hasSpeedUp ? m_carSpeedInit + m_carSpeedUpOffset : m_carSpeedInit;
         m_carSpeed += m_carSpeedOffset;
         if (m_carSpeed > carSpeedMax)
         {
@@ -590,12 +590,12 @@ public class CarMove : MonoBehaviour {
         if (line != null && line2 != null)
         {
             float angle = getAngle() + 90;
-            float xOffset = (float)Mathf.Cos(angle * Mathf.PI / 180) * m_wheelWidth;
-            float yOffset = (float)Mathf.Sin(angle * Mathf.PI / 180) * m_wheelWidth;
+            float xOffset = Mathf.Cos(angle * Mathf.PI / 180) * m_wheelWidth;
+            float yOffset = Mathf.Sin(angle * Mathf.PI / 180) * m_wheelWidth;
 
             //加了补偿后需要向坐标方向偏移
-            float xOffset2 = -(float)Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
-            float yOffset2 = -(float)Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+            float xOffset2 = -Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+            float yOffset2 = -Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
 
             m_vertexCount++;
             line.numPositions = m_vertexCount;
@@ -607,8 +607,8 @@ public class CarMove : MonoBehaviour {
 
     public Vector3 getRealPosition()
     {
-        float xOffset2 = -(float)Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
-        float yOffset2 = -(float)Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+        float xOffset2 = -Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+        float yOffset2 = -Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
 
         return transform.position + new Vector3(xOffset2, yOffset2, 0f);
     }
@@ -712,7 +712,7 @@ public class CarMove : MonoBehaviour {
         if (!m_hasSpeedUp)
         {
             m_hasSpeedUp = true;
-            m_carSpeed += m_carSpeddUpOffset;
+            m_carSpeed += m_carSpeedUpOffset;
 
             GameUiLayer uiLayer = GameObject.FindWithTag("gameUiLayer").GetComponent<GameUiLayer>();
             uiLayer.addBigTime();
@@ -730,8 +730,8 @@ public class CarMove : MonoBehaviour {
         carTrail = Instantiate(carTrailPrefab, transform);
 
         //加了补偿后需要向坐标方向偏移
-        float xOffset2 = -(float)Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
-        float yOffset2 = -(float)Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+        float xOffset2 = -Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+        float yOffset2 = -Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
         carTrail.transform.position += new Vector3(xOffset2, yOffset2);
 
         GameUiLayer uiLayer = GameObject.FindWithTag("gameUiLayer").GetComponent<GameUiLayer>();
@@ -752,8 +752,8 @@ public class CarMove : MonoBehaviour {
         carRevengeTrail = Instantiate(carRevengeTrailPrefab, transform);
 
         //加了补偿后需要向坐标方向偏移
-        float xOffset2 = -(float)Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
-        float yOffset2 = -(float)Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+        float xOffset2 = -Mathf.Cos(getAngle() * Mathf.PI / 180) * m_anchorOffset;
+        float yOffset2 = -Mathf.Sin(getAngle() * Mathf.PI / 180) * m_anchorOffset;
         carRevengeTrail.transform.position += new Vector3(xOffset2, yOffset2);
 
         GameUiLayer uiLayer = GameObject.FindWithTag("gameUiLayer").GetComponent<GameUiLayer>();
@@ -783,7 +783,7 @@ public class CarMove : MonoBehaviour {
 
         //销毁动画
         GameObject effect = GameObject.FindWithTag("holdCarEffect");
-        GameObject clone = Instantiate(bombPrefab, position, Quaternion.identity, effect.transform);
+        Instantiate(bombPrefab, position, Quaternion.identity, effect.transform);
     }
 
     public void speedReset()

@@ -46,7 +46,7 @@ public class GameControl : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		GameObject.FindWithTag ("MainCamera").GetComponent<Camera> ().backgroundColor = new Color (0.13333334f, 0.23921569f, 0.32156864f, 1);
+		GameObject.FindWithTag ("MainCamera").GetComponent<Camera> ().backgroundColor = new Color (34 / 255.0f, 61 / 255.0f, 82 / 255.0f, 1);
 		if (GameData.Instance.Music == 1) {
 			Sound.Instance.PlayBG ("music1");
 		}
@@ -340,7 +340,7 @@ public class GameControl : MonoBehaviour
 
 	public void generateCar ()
 	{
-		GameObject car = (GameObject)Instantiate (carPrefab, new Vector3 (0, 0, 0), Quaternion.identity, transform);
+		GameObject car = Instantiate (carPrefab, new Vector3 (0, 0, 0), Quaternion.identity, transform);
 		SpriteRenderer carSprite = car.transform.Find ("car").GetComponent<SpriteRenderer> ();
 
 		int level = 1;
@@ -419,7 +419,7 @@ public class GameControl : MonoBehaviour
 					} else {
 						prefab = policeCarPrefab4;
 					}
-					GameObject policeCar = (GameObject)Instantiate (prefab, dir, Quaternion.identity, holdCar.transform);
+					GameObject policeCar = Instantiate (prefab, dir, Quaternion.identity, holdCar.transform);
 					PoliceCar policeCarComponent = policeCar.GetComponent<PoliceCar> ();
 					policeNum++;
 					policeCarComponent.setName ("police" + policeNum);

@@ -116,7 +116,7 @@ public class GameOverLayer : MonoBehaviour {
     public void restartGame() {
         Sound.PlayEffect2("Click");
         Destroy(GameObject.FindWithTag("gameOverLayer"));
-        GameObject gameUiLayer = (GameObject)Instantiate(gameUiLayerPrefab);
+        Instantiate(gameUiLayerPrefab);
 
         GameControl gameControl = GameObject.FindWithTag("gameLayer").gameObject.GetComponent<GameControl>();
         gameControl.startGame();
