@@ -555,19 +555,19 @@ public class GameUiLayer : MonoBehaviour
     private void showBoostAni()
     {
         Transform aniLayer = transform.Find("ani");
-        GameObject revengeAni = Instantiate(boostAniPrefab, aniLayer);
+        Instantiate(boostAniPrefab, aniLayer);
     }
 
     private void showBoostAni2()
     {
         Transform aniLayer = transform.Find("ani");
-        GameObject revengeAni = Instantiate(boostAniPrefab2, aniLayer);
+        Instantiate(boostAniPrefab2, aniLayer);
     }
 
     private void showRevengeAni()
     {
         Transform aniLayer = transform.Find("ani");
-        GameObject revengeAni = Instantiate(revengeAniPrefab, aniLayer);
+        Instantiate(revengeAniPrefab, aniLayer);
     }
 
     private void resetBigTime()
@@ -765,30 +765,30 @@ public class GameUiLayer : MonoBehaviour
 
     public void policeCarDestroy(Vector3 position, bool isSelf, int policeLevel)
     {
-        int tb = 10;
+        int coinNum = 10;
         int score = 10;
         if (policeLevel == 1)
         {
-            tb = 10;
+            coinNum = 10;
             score = 10;
         }
         else if (policeLevel == 2)
         {
-            tb = 10;
+            coinNum = 10;
             score = 20;
         }
         else if (policeLevel == 3)
         {
-            tb = 20;
+            coinNum = 20;
             score = 30;
         }
         else if (policeLevel == 4)
         {
-            tb = 30;
+            coinNum = 30;
             score = 40;
         }
 
-        generateItemCoin(position, tb);
+        generateItemCoin(position, coinNum);
 
         if (isSelf)
         {
@@ -852,8 +852,8 @@ public class GameUiLayer : MonoBehaviour
     {
         GameObject holdText = GameObject.FindWithTag("holdText");
         GameObject item = Instantiate(itemScorePrefab, position, Quaternion.identity, holdText.transform);
-        TextMesh itemtmp = item.GetComponent<TextMesh>();
-        itemtmp.text = "+" + scoreNum;
+        TextMesh textMesh = item.GetComponent<TextMesh>();
+        textMesh.text = "+" + scoreNum;
     }
 
     public void generateCoinTip(Vector3 position, int coin)
@@ -863,25 +863,25 @@ public class GameUiLayer : MonoBehaviour
 
         item.transform.localScale = new Vector3(0.1f, 0.1f, 1);
 
-        TextMesh itemtmp = item.GetComponent<TextMesh>();
-        itemtmp.text = "金币+" + coin;
-        itemtmp.color = Color.yellow;
+        TextMesh textMesh = item.GetComponent<TextMesh>();
+        textMesh.text = "金币+" + coin;
+        textMesh.color = Color.yellow;
         item.GetComponent<ScoreItem>().fadeoutSpeed = 2f;
     }
 
     public void generateItemCoin(Vector3 position, int num)
     {
-        GameObject holdText = GameObject.FindWithTag("holdCoin");
-        GameObject item = Instantiate(itemCoinPrefab, position, Quaternion.identity, holdText.transform);
-        ItemCoin itemtmp = item.GetComponent<ItemCoin>();
-        itemtmp.coinNum = num;
+        GameObject holdCoin = GameObject.FindWithTag("holdCoin");
+        GameObject item = Instantiate(itemCoinPrefab, position, Quaternion.identity, holdCoin.transform);
+        ItemCoin itemCoin = item.GetComponent<ItemCoin>();
+        itemCoin.coinNum = num;
     }
 
     public void generateItemEmoji(Vector3 position)
     {
-        GameObject holdText = GameObject.FindWithTag("holdEmoji");
+        GameObject holdEmoji = GameObject.FindWithTag("holdEmoji");
         GameObject car = GameObject.FindWithTag("car");
-        GameObject item = Instantiate(itemEmojiPrefab, car.transform.position, Quaternion.identity, holdText.transform);
+        GameObject item = Instantiate(itemEmojiPrefab, car.transform.position, Quaternion.identity, holdEmoji.transform);
         SpriteRenderer sr = item.GetComponent<SpriteRenderer>();
         Texture2D texture = (Texture2D)Resources.Load("emoji/emoH-" + Random.Range(1, 15));
         Rect rt = sr.sprite.textureRect;
