@@ -9,8 +9,8 @@ public class SuccessLayer : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GameControl edgeLayer = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
-        edgeLayer.setSuccessLayer(this.gameObject);
+        GameControl gameControl = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
+        gameControl.setSuccessLayer(this.gameObject);
         this.gameObject.SetActive(false);
     }
 
@@ -57,8 +57,8 @@ public class SuccessLayer : MonoBehaviour
 
     public void restartGame(){
         //关闭successlayer
-        GameControl edgeLayer = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
-        edgeLayer.hideSuccessLayer();
+        GameControl gameControl = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
+        gameControl.hideSuccessLayer();
         GameUiLayer gameUiLayer = GameObject.FindWithTag("gameUiLayer").GetComponent<GameUiLayer>();
         gameUiLayer.restartGame();
     }
@@ -70,8 +70,8 @@ public class SuccessLayer : MonoBehaviour
     }
     public void gotoUpgrade(){
         Sound.PlayEffect2("Click");
-        GameControl edgeLayer = GameObject.FindWithTag("gameLayer").gameObject.GetComponent<GameControl>();
-        edgeLayer.showUpgradeLayer(1);
+        GameControl gameControl = GameObject.FindWithTag("gameLayer").gameObject.GetComponent<GameControl>();
+        gameControl.showUpgradeLayer(1);
         hideView();
 
     }

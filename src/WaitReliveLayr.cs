@@ -16,8 +16,8 @@ public class WaitReliveLayr : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        GameControl edgeLayer = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
-        edgeLayer.setReliveLayer(this.gameObject);
+        GameControl gameControl = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
+        gameControl.setReliveLayer(this.gameObject);
         this.gameObject.SetActive(false);
     }
 
@@ -60,8 +60,8 @@ public class WaitReliveLayr : MonoBehaviour
         Slider progress = progressGameObject.GetComponent<Slider>();
         progress.value = value;
         GameObject progressTitleGameObject = contentBg.transform.Find("progressTitle2").gameObject;
-        Text progressTile = progressTitleGameObject.GetComponent<Text>();
-        progressTile.text = (int)(value*100) + "%";
+        Text progressTitle = progressTitleGameObject.GetComponent<Text>();
+        progressTitle.text = (int)(value*100) + "%";
         GameObject scoreNum = contentBg.transform.Find("score").Find("num").gameObject;
         Text score = scoreNum.GetComponent<Text>();
         score.text = ""+GameData.Instance.curScore;
@@ -74,7 +74,7 @@ public class WaitReliveLayr : MonoBehaviour
 
     public void addBtn(){
         startCountdown = true;
-        GameObject countdownBg = Instantiate(countdownPrefab,this.transform);
+        Instantiate(countdownPrefab,this.transform);
         time = 5f;
         countdown = this.transform.Find("countdown(Clone)").Find("progress").gameObject.GetComponent<Image>();
         countdown.fillAmount = 1;
@@ -90,9 +90,9 @@ public class WaitReliveLayr : MonoBehaviour
         if(transform.Find("countdown") != null){
             Destroy(transform.Find("countdown").gameObject);
         }
-        GameControl edgeLayer = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
-        edgeLayer.hideReliveLayer();
-        edgeLayer.showFailLayer();
+        GameControl gameControl = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
+        gameControl.hideReliveLayer();
+        gameControl.showFailLayer();
     }
     public void openVideoAd(){
         startCountdown = false;
@@ -112,8 +112,8 @@ public class WaitReliveLayr : MonoBehaviour
         if(transform.Find("countdown") != null){
             Destroy(transform.Find("countdown").gameObject);
         }
-        GameControl edgeLayer = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
-        edgeLayer.hideReliveLayer();
+        GameControl gameControl = GameObject.FindWithTag("gameLayer").GetComponent<GameControl>();
+        gameControl.hideReliveLayer();
         GameUiLayer gameUiLayer = GameObject.FindWithTag("gameUiLayer").GetComponent<GameUiLayer>();
         gameUiLayer.reliveGame();
 
