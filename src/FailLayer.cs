@@ -73,8 +73,7 @@ public class FailLayer : MonoBehaviour
         GameObject failContent = GameObject.Instantiate(failPrefab, transform);
 
         Text level = failContent.transform.Find("level").Find("num").gameObject.GetComponent<Text>();
-        int tempLevel = GameData.Instance.Level;
-        level.text = "" + tempLevel;
+        level.text = "" + GameData.Instance.Level;
 
         Text score = failContent.transform.Find("score").Find("num").gameObject.GetComponent<Text>();
         score.text = "" + GameData.Instance.curScore;

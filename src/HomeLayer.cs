@@ -60,7 +60,7 @@ public class HomeLayer : MonoBehaviour
     public void settingClick()
     {
         Sound.PlayEffect2("Click");
-        GameObject settingLayer = Instantiate(settingLayerPrefab);
+        Instantiate(settingLayerPrefab);
     }
 
     public void startGame()

@@ -6,10 +6,6 @@ public class ShopLayer : MonoBehaviour
 {
     int mFrom;
 
-    public ShopLayer()
-    {
-    }
-
     void Start()
     {
         updateTotalCoin();
