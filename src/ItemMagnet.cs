@@ -1,6 +1,6 @@
 /*
  * Magnet pickup that keeps an edge arrow for itself with the EdgeLayer on the object tagged
- * edgeLayer, registered under bombName. Start adds the arrow. Each Update removes it while the
+ * edgeLayer, registered under magnetName. Start adds the arrow. Each Update removes it while the
  * item is on screen and re-aims it while off screen. After existTime seconds the item fades one
  * alpha step per frame and is destroyed. It glides toward the car whenever the car is within its
  * pickup distance.
@@ -14,7 +14,7 @@ public class ItemMagnet : MonoBehaviour {
     /// Key that ties this item to its arrow; setName has to run before Start, or the arrow is added
     /// under a null name.
     /// </summary>
-    private string bombName;
+    private string magnetName;
     private float time;
 
     private bool fadeOut = false;
@@ -32,32 +32,32 @@ public class ItemMagnet : MonoBehaviour {
             // Atan of the slope gives -90..90, and the branches turn it into 0..360 for the car's
             // direction seen from the item. Adding 180 then points from the car toward the item.
             // Example: car at (-1,-1) from the item gives 45, then 225, then 405 passed on.
-            float tan = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
 
             if (diffX < 0f && diffY >= 0) {
                 //真左より上
-                tan = 180 + tan;
+                angle = 180 + angle;
             } else if (diffX < 0f && diffY < 0f) {
                 //真左より下
-                tan = 180 + tan;
+                angle = 180 + angle;
             } else if (diffX >= 0f && diffY < 0) {
                 //-90から-180になる
-                tan = 360 + tan;
+                angle = 360 + angle;
             }
             //角度を入れる
             EdgeLayer edgeLayer = GameObject.FindWithTag("edgeLayer").GetComponent<EdgeLayer>();
-            edgeLayer.addEdgePoint(3, tan + 180, bombName);
+            edgeLayer.addEdgePoint(3, angle + 180, magnetName);
         }
     }
 
     public void setName(string name) {
-        bombName = name;
+        magnetName = name;
     }
 
     public void deleteEdgePoint() {
         //矢印を削除する
         EdgeLayer edgeLayer = GameObject.FindWithTag("edgeLayer").GetComponent<EdgeLayer>();
-        edgeLayer.deleteEdgePoint(bombName);
+        edgeLayer.deleteEdgePoint(magnetName);
     }
 
     void OnCollisionEnter2D(Collision2D collision) {
@@ -78,21 +78,21 @@ public class ItemMagnet : MonoBehaviour {
                 Vector3 carPos = car.transform.position;
                 float diffX = carPos.x - itemPos.x;
                 float diffY = carPos.y - itemPos.y;
-                float tan = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
+                float angle = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
 
                 if (diffX < 0f && diffY >= 0) {
                     //真左より上
-                    tan = 180 + tan;
+                    angle = 180 + angle;
                 } else if (diffX < 0f && diffY < 0f) {
                     //真左より下
-                    tan = 180 + tan;
+                    angle = 180 + angle;
                 } else if (diffX >= 0f && diffY < 0) {
                     //-90から-180になる
-                    tan = 360 + tan;
+                    angle = 360 + angle;
                 }
                 //角度を入れる
                 EdgeLayer edgeLayer = GameObject.FindWithTag("edgeLayer").GetComponent<EdgeLayer>();
-                edgeLayer.updateEdgePoint(tan + 180, bombName);
+                edgeLayer.updateEdgePoint(angle + 180, magnetName);
             }
         }
 

@@ -1,6 +1,6 @@
 /*
  * Shield pickup that shares the magnet's arrow and fade logic but registers its arrow with type 4.
- * While off screen, each Update re-aims its EdgeLayer arrow, named by bombName, from the car
+ * While off screen, each Update re-aims its EdgeLayer arrow, named by shieldName, from the car
  * toward the item, and while visible it removes the arrow. After existTime seconds it fades out
  * over 255 frames and is destroyed, and it tweens toward the car when the car is within pickup
  * distance.
@@ -12,7 +12,7 @@ public class ItemShield : MonoBehaviour {
     /// <summary>
     /// Arrow key; it is only useful if setName is called before Start registers the arrow.
     /// </summary>
-    private string bombName;
+    private string shieldName;
     private float time;
     private bool fadeOut = false;
     private float existTime = 10f;
@@ -30,32 +30,32 @@ public class ItemShield : MonoBehaviour {
             // 0..360. When diffX is 0 and diffY is not, the division yields an infinity and Atan
             // gives ±90. Example: car at (2,-2) from the item gives -45, then 315, and 495 is
             // stored.
-            float tan = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
 
             if (diffX < 0f && diffY >= 0) {
                 //真左より上
-                tan = 180 + tan;
+                angle = 180 + angle;
             } else if (diffX < 0f && diffY < 0f) {
                 //真左より下
-                tan = 180 + tan;
+                angle = 180 + angle;
             } else if (diffX >= 0f && diffY < 0) {
                 //-90から-180になる
-                tan = 360 + tan;
+                angle = 360 + angle;
             }
             //角度を入れる
             EdgeLayer edgeLayer = GameObject.FindWithTag("edgeLayer").GetComponent<EdgeLayer>();
-            edgeLayer.addEdgePoint(4, tan+180, bombName);
+            edgeLayer.addEdgePoint(4, angle+180, shieldName);
         }
     }
 
     public void setName(string name) {
-        bombName = name;
+        shieldName = name;
     }
 
     public void deleteEdgePoint() {
         //矢印を削除する
         EdgeLayer edgeLayer = GameObject.FindWithTag("edgeLayer").GetComponent<EdgeLayer>();
-        edgeLayer.deleteEdgePoint(bombName);
+        edgeLayer.deleteEdgePoint(shieldName);
     }
 
     void OnCollisionEnter2D(Collision2D collision) {
@@ -77,21 +77,21 @@ public class ItemShield : MonoBehaviour {
                 Vector3 carPos = car.transform.position;
                 float diffX = carPos.x - itemPos.x;
                 float diffY = carPos.y - itemPos.y;
-                float tan = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
+                float angle = Mathf.Atan(diffY / diffX) * Mathf.Rad2Deg;
 
                 if (diffX < 0f && diffY >= 0) {
                     //真左より上
-                    tan = 180 + tan;
+                    angle = 180 + angle;
                 } else if (diffX < 0f && diffY < 0f) {
                     //真左より下
-                    tan = 180 + tan;
+                    angle = 180 + angle;
                 } else if (diffX >= 0f && diffY < 0) {
                     //-90から-180になる
-                    tan = 360 + tan;
+                    angle = 360 + angle;
                 }
                 //角度を入れる
                 EdgeLayer edgeLayer = GameObject.FindWithTag("edgeLayer").GetComponent<EdgeLayer>();
-                edgeLayer.updateEdgePoint(tan + 180, bombName);
+                edgeLayer.updateEdgePoint(angle + 180, shieldName);
             }
         }
 
