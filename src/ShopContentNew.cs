@@ -27,14 +27,14 @@ public class ShopContentNew : MonoBehaviour
                 Vector2 pos = new Vector2((235 * (i % 3)) - 235, 700 - ((i / 3) * 400));
                 // Three columns at x -235, 0 and 235 and rows 400 apart from y 700; item 4 sits at
                 // (0, 300) and item 9 at (-235, -500).
-                GameObject _shopCar = Instantiate(shopCarPrefab, pos, Quaternion.identity);
-                _shopCar.transform.SetParent(transform, false);
-                Image img = _shopCar.GetComponent<Image>();
+                GameObject shopCar = Instantiate(shopCarPrefab, pos, Quaternion.identity);
+                shopCar.transform.SetParent(transform, false);
+                Image img = shopCar.GetComponent<Image>();
                 // The background sprite depends on the column, from store_1_1bg to store_1_3bg.
                 Sprite spr = Resources.Load("ui/store_1_" + (1 + (i % 3)) + "bg", typeof(Sprite)) as Sprite;
                 img.sprite = spr;
                 //创建车辆
-                Image cimg = _shopCar.transform.Find("car").GetComponent<Image>();
+                Image cimg = shopCar.transform.Find("car").GetComponent<Image>();
                 int level = 1;
                 // Car sprites come in three tiers: CarLevel 0 to 1 gives tier 1, 2 to 4 gives tier
                 // 2, and 5 or more gives tier 3.
@@ -62,31 +62,31 @@ public class ShopContentNew : MonoBehaviour
                 }
 
                 //设置文本
-                _shopCar.transform.Find("index").gameObject.GetComponent<Text>().text = "" + i;
-                Text nameText = _shopCar.transform.Find("name").gameObject.GetComponent<Text>();
+                shopCar.transform.Find("index").gameObject.GetComponent<Text>().text = "" + i;
+                Text nameText = shopCar.transform.Find("name").gameObject.GetComponent<Text>();
                 nameText.text = nameArray[i];
-                Text buffText = _shopCar.transform.Find("buff").gameObject.GetComponent<Text>();
+                Text buffText = shopCar.transform.Find("buff").gameObject.GetComponent<Text>();
                 buffText.text = titleArray[i];
                 if (GameData.Instance.getSkinStatus(i) == 1)
                 {
-                    _shopCar.transform.Find("selectBtn").gameObject.SetActive(true);
-                    _shopCar.transform.Find("unlockBtn").gameObject.SetActive(false);
-                    _shopCar.transform.Find("lock").gameObject.SetActive(false);
+                    shopCar.transform.Find("selectBtn").gameObject.SetActive(true);
+                    shopCar.transform.Find("unlockBtn").gameObject.SetActive(false);
+                    shopCar.transform.Find("lock").gameObject.SetActive(false);
                 }
                 else
                 {
                     // Locked items get their price, and the unlock button's own index text is also
                     // set to i.
-                    Text lockText = _shopCar.transform.Find("unlockBtn").Find("num").gameObject.GetComponent<Text>();
+                    Text lockText = shopCar.transform.Find("unlockBtn").Find("num").gameObject.GetComponent<Text>();
                     lockText.text = "" + unlockArray[i];
-                    _shopCar.transform.Find("unlockBtn").Find("index").gameObject.GetComponent<Text>().text = "" + i;
+                    shopCar.transform.Find("unlockBtn").Find("index").gameObject.GetComponent<Text>().text = "" + i;
                 }
                 // Runs after the ownership branch, so the selected item hides its select button
                 // even though it is owned.
                 if (GameData.Instance.Skin == i)
                 {
-                    _shopCar.transform.Find("light").gameObject.SetActive(true);
-                    _shopCar.transform.Find("selectBtn").gameObject.SetActive(false);
+                    shopCar.transform.Find("light").gameObject.SetActive(true);
+                    shopCar.transform.Find("selectBtn").gameObject.SetActive(false);
                 }
             }
         }

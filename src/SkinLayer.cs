@@ -20,8 +20,8 @@ public class SkinLayer : MonoBehaviour
 
     public void initCoin()
     {
-        Transform coinTransfrom = transform.Find("coin");
-        GameObject numGameObject = coinTransfrom.transform.Find("num").gameObject;
+        Transform coinTransform = transform.Find("coin");
+        GameObject numGameObject = coinTransform.Find("num").gameObject;
         Text num = numGameObject.GetComponent<Text>();
         num.text = ""+GameData.Instance.Coin;
     }
