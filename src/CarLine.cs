@@ -1,17 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// 漂移线: faceOut fades the skid line out, fadeoutSpeed out of 255 each frame, then destroys it.
+/// 漂移线: fadeOut fades the skid line out, fadeoutSpeed out of 255 each frame, then destroys it.
 /// </summary>
 public class CarLine : MonoBehaviour
 {
     public float fadeoutSpeed = 5f;
-    private bool fadeOut = false;
+    private bool fading = false;
     private float opacity = 255f;
 
     void Update()
     {
-        if (fadeOut)
+        if (fading)
         {
             opacity -= fadeoutSpeed;
             LineRenderer line = GetComponent<LineRenderer>();
@@ -26,8 +26,8 @@ public class CarLine : MonoBehaviour
         }
     }
 
-    public void faceOut()
+    public void fadeOut()
     {
-        fadeOut = true;
+        fading = true;
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Every half second of summed frame time, calls faceOut on this object's first two children
+ * Every half second of summed frame time, calls fadeOut on this object's first two children
  * whenever it holds more than two CarLine children.
  */
 using DG.Tweening;
@@ -33,9 +33,9 @@ public class HoldLine : MonoBehaviour
         if (transform.childCount > 2)
         {
             CarLine cl = transform.GetChild(0).gameObject.GetComponent<CarLine>();
-            cl.faceOut();
+            cl.fadeOut();
             cl = transform.GetChild(1).gameObject.GetComponent<CarLine>();
-            cl.faceOut();
+            cl.fadeOut();
         }
     }
 }
